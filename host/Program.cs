@@ -1,8 +1,5 @@
-// The host plays Unity's player's part for the game's scripts: it builds the scenes and prefabs in code, runs the
-// frames at 50 a second, holds the keys and clicks the buttons it reads, and prints the screen as text.
-using System;
+// The host plays Unity's player's part: scenes and prefabs built in code, 50 frames a second, input, the screen as text.
 using System.Globalization;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -28,28 +25,31 @@ public static class Host
     {
         masterMixer.SetFloat("menuMusic", 0);
         masterMixer.SetFloat("gameMusic", -80);
-        Engine.scenes.Add(("Boot", () => Make<MenuController>("MenuController", "Finish").masterMixer = masterMixer));
-        Engine.scenes.Add(("Menu", () =>
+        Engine.scenes.AddRange(new (string, Action)[]
         {
-            var menu = Make<MainScene>("MainScene");
-            Button("Play", menu.LoadGame);
-            Button("Credits", menu.LoadCredits);
-        }));
-        Engine.scenes.Add(("GameScene", BuildGame));
-        Engine.scenes.Add(("Score", () =>
-        {
-            var score = Make<ScoreController>("ScoreController");
-            (score.scoreText, score.bestScoreText, score.menuButton) = (Make<Text>("ScoreText"), Make<Text>("BestScoreText"), Button("Menu"));
-            Button("Play", score.LoadGame);
-            Button("Credits", score.LoadCredits);
-        }));
-        Engine.scenes.Add(("Credits", () => Button("Back", Make<CreditsBackButton>("CreditsBackButton").GoToMenuScene)));
-        Engine.scenes.Add(("Basics", () =>
-        {
-            var basics = Make<Basics>("Basics");
-            (basics.cubeA, basics.cubeB) = (new GameObject("cubeA").transform, new GameObject("cubeB").transform);
-        }));
-        Engine.scenes.Add(("Sequences", () => Make<Sequences>("Sequences").target = new GameObject("Cube").transform));
+            ("Boot", () => Make<MenuController>("MenuController", "Finish").masterMixer = masterMixer),
+            ("Menu", () =>
+            {
+                var menu = Make<MainScene>("MainScene");
+                Button("Play", menu.LoadGame);
+                Button("Credits", menu.LoadCredits);
+            }),
+            ("GameScene", BuildGame),
+            ("Score", () =>
+            {
+                var score = Make<ScoreController>("ScoreController");
+                (score.scoreText, score.bestScoreText, score.menuButton) = (Make<Text>("ScoreText"), Make<Text>("BestScoreText"), Button("Menu"));
+                Button("Play", score.LoadGame);
+                Button("Credits", score.LoadCredits);
+            }),
+            ("Credits", () => Button("Back", Make<CreditsBackButton>("CreditsBackButton").GoToMenuScene)),
+            ("Basics", () =>
+            {
+                var basics = Make<Basics>("Basics");
+                (basics.cubeA, basics.cubeB) = (new GameObject("cubeA").transform, new GameObject("cubeB").transform);
+            }),
+            ("Sequences", () => Make<Sequences>("Sequences").target = new GameObject("Cube").transform),
+        });
 
         var enemy = new GameObject("Enemy", typeof(SpriteRenderer), typeof(Light), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(EnemyController));
         (enemy.transform.localScale, enemy.GetComponent<Rigidbody2D>().mass) = (Vector3.one * 0.5f, 0.08f);
@@ -66,9 +66,8 @@ public static class Host
 
     static void BuildGame()
     {
-        // Its first AudioSource is the one the GameController plays when the game is lost.
         var game = Make<GameController>("GameController", "GameController");
-        (game.bigExp, game.synthmsc, game.smallExp) = (Add<AudioSource>(game), Add<AudioSource>(game), Add<AudioSource>(game));
+        (game.bigExp, game.synthmsc, game.smallExp) = (game.gameObject.AddComponent<AudioSource>(), game.gameObject.AddComponent<AudioSource>(), game.gameObject.AddComponent<AudioSource>());
         game.Player = new GameObject("Player", typeof(SpriteRenderer), typeof(Light), typeof(CircleCollider2D), typeof(PlayerController)) { tag = "Player" };
         (game.Player.GetComponent<SpriteRenderer>().sprite, game.Player.GetComponent<Light>().intensity) = (shapeSprites[0], 0);
         (game.hexagon, game.pentagon, game.square, game.triangle) = (shapeSprites[0], shapeSprites[1], shapeSprites[2], shapeSprites[3]);
@@ -76,7 +75,7 @@ public static class Host
         {
             var image = Make<Image>(name);
             (image.sprite, image.enabled) = (shapeSprites[i], i == 0);
-            return Add<Button>(image);
+            return image.gameObject.AddComponent<Button>();
         }).ToArray();
         (game.HexButton, game.PentaButton, game.SquareButton, game.TriButton) = (buttons[0], buttons[1], buttons[2], buttons[3]);
         (game.lifeBar, game.scoreText, game.UIPanel) = (Make<Image>("LifeBar"), Make<Text>("ScoreText"), Make<RectTransform>("UIPanel"));
@@ -88,17 +87,15 @@ public static class Host
         spawner.spawnTransform = new GameObject("SpawnPoint").transform;
         (spawner.spawnTransform.position, spawner.spawnTransform.parent) = (new Vector3(0, 6, 0), spawner.transform);
         (game.enemyCtrl, spawner.Enemys, spawner.shapeNames, spawner.geometrySprites, spawner.spawnTime) = (spawner.gameObject, new GameObject("Enemies"), shapes, shapeSprites, 2);
-        spawner.enemyColors = new[] { new Color(1, 0.5f, 0), new Color(0, 1, 0), new Color(0, 0.5f, 1), new Color(1, 0, 1) };
+        spawner.enemyColors = new Color[] { new(1, 0.5f, 0), new(0, 1, 0), new(0, 0.5f, 1), new(1, 0, 1) };
     }
-
-    static T Add<T>(Component to) where T : Component, new() => to.gameObject.AddComponent<T>();
 
     public static void Run(float seconds, string key = null)
     {
         for (int frames = (int)Math.Round(seconds / Frame); frames > 0; frames--) Engine.Step(Frame, key);
     }
 
-    // A line of input: a number runs that many seconds, a letter holds that key for a frame, a word clicks that button.
+    // A number runs seconds, a letter holds a key for a frame, a word clicks a button; a scene loaded meanwhile then starts.
     public static void Type(string line)
     {
         if (float.TryParse(line, CultureInfo.InvariantCulture, out var seconds)) Run(seconds);
@@ -108,9 +105,9 @@ public static class Host
             Engine.live.FirstOrDefault(g => g.name == line)?.GetComponent<Button>()?.onClick.Invoke();
             Run(Frame);
         }
+        Engine.Step(0);
     }
 
-    // Loads a scene and plays its first frame at time 0.
     public static void Start(string scene)
     {
         SceneManager.LoadScene(scene);
@@ -128,10 +125,8 @@ public static class Host
             Console.WriteLine("== " + Engine.scene);
             foreach (var g in Engine.live)
             {
-                var shows = g.GetComponent<Text>()?.text is string text ? '"' + text + '"' : "";
-                if (g.GetComponent<SpriteRenderer>() is SpriteRenderer sprite) shows = sprite.sprite?.name + " " + sprite.color;
-                if (g.GetComponent<Image>() is Image image) shows = image.enabled ? image.sprite?.name : "(hidden)";
-                Console.WriteLine($"{g.name} [{g.tag}] pos {g.transform.position} rot {g.transform.rotation.eulerAngles} scale {g.transform.localScale} {shows}");
+                var shows = g.GetComponent<Image>() is { } image ? (image.enabled ? image.sprite : null) : g.GetComponent<SpriteRenderer>()?.sprite;
+                Console.WriteLine($"{g.name} [{g.tag}] pos {g.transform.position} rot {g.transform.rotation.eulerAngles} scale {g.transform.localScale} {shows?.name}{g.GetComponent<Text>()?.text}");
             }
         }
     }

@@ -1,7 +1,4 @@
 // A small working replacement for DOTween (DG.Tweening), written from how the game's scripts call it.
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 
@@ -12,8 +9,7 @@ public enum RotateMode { Fast, FastBeyond360 }
 public enum LogBehaviour { ErrorsOnly }
 public delegate void TweenCallback();
 
-// A tween goes linearly from the value that begin reads at its first update; begin is told whether the end is relative
-// to that value and gives the setter of the fraction done.
+// At the first update, begin reads the start and gives the setter of the fraction done.
 public class Tween
 {
     internal float duration, elapsed;
@@ -44,7 +40,6 @@ public class Tween
         return this;
     }
 
-    // Puts the tween at a time of its whole run, loops included.
     internal void Goto(float time)
     {
         started = true;
@@ -89,7 +84,6 @@ public static class DOTween
 {
     internal static readonly List<Tween> tweens = new();
 
-    // The first use makes the object whose script advances the tweens; Init asks for no more.
     static DOTween() => UnityEngine.Object.DontDestroyOnLoad(new GameObject("[DOTween]", typeof(DOTweenComponent)));
 
     public static void Init(bool recycleAllByDefault, bool useSafeMode, LogBehaviour logBehaviour) { }
@@ -105,19 +99,11 @@ public static class DOTween
 
     internal static Tween To(Func<float> getter, Action<float> setter, float endValue, float duration) =>
         To(() => new Vector3(getter(), 0, 0), v => setter(v.x), new Vector3(endValue, 0, 0), duration);
-
-    // Moves about the start by offset of the fraction done, and ends on it.
-    internal static Tween Around(Func<Vector3> getter, Action<Vector3> setter, float duration, Func<float, Vector3> offset) =>
-        new(duration, relative =>
-        {
-            var a = getter();
-            return p => setter(a + offset(p));
-        });
 }
 
 class DOTweenComponent : MonoBehaviour
 {
-    void LateUpdate()
+    void Update()
     {
         foreach (var t in DOTween.tweens.ToList())
         {
@@ -141,15 +127,17 @@ public static class ShortcutExtensions
     public static Tween DOSetFloat(this AudioMixer target, string floatName, float endValue, float duration) =>
         DOTween.To(() => target.GetFloat(floatName, out var v) ? v : 0, v => target.SetFloat(floatName, v), endValue, duration);
 
-    // Turns straight through the angles between; Fast differs only past 180 degrees, which no script asks for.
+    // Both modes turn straight through the angles: no script turns Fast past 180 degrees.
     public static Tween DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
         DOTween.To(() => target.rotation.eulerAngles, v => target.rotation = Quaternion.Euler(v), endValue, duration);
 
-    public static Tween DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity) =>
-        DOTween.Around(() => target.localScale, v => target.localScale = v, duration, p => punch * MathF.Sin(MathF.PI * p));
+    public static Tween DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity) => OutAndBack(target.DOScale, punch, duration);
 
     public static Tween DOShakePosition(this Transform target, float duration, float strength, int vibrato, float randomness, bool snapping) =>
-        DOTween.Around(() => target.position, v => target.position = v, duration, p => new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0) * (strength * (1 - p)));
+        OutAndBack(target.DOMove, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0) * strength, duration);
+
+    static Tween OutAndBack(Func<Vector3, float, Tween> move, Vector3 by, float duration) =>
+        DOTween.Sequence().Append(move(by, duration / 2).SetRelative()).Append(move(by * -1, duration / 2).SetRelative());
 
     public static Tween DOColor(this SpriteRenderer target, Color endValue, float duration) =>
         new(duration, relative =>

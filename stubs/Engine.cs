@@ -1,8 +1,6 @@
-// A plain stand-in for the Unity engine, with only the members the game's scripts use; Engine is the frame loop that the host drives.
-using System;
-using System.Collections.Generic;
-using System.Linq;
+// A plain stand-in for the Unity engine: the members the game's scripts use, and Engine, the frame loop the host drives.
 using System.Reflection;
+using Numerics = System.Numerics;
 
 namespace UnityEngine;
 
@@ -11,7 +9,6 @@ public class Object
     public string name;
     internal virtual bool Alive => true;
 
-    // As in Unity, a destroyed object equals null.
     public static bool operator ==(Object a, Object b) => ReferenceEquals(a?.Alive == true ? a : null, b?.Alive == true ? b : null);
     public static bool operator !=(Object a, Object b) => !(a == b);
 
@@ -23,7 +20,12 @@ public class Object
         var from = (GameObject)original;
         var clone = new GameObject(from.name + "(Clone)") { tag = from.tag };
         (clone.t.parent, clone.t.localScale, clone.t.position, clone.t.rotation) = (parent, from.t.localScale, position, rotation);
-        foreach (var c in from.components.Skip(1)) clone.components.Add(c.CopyTo(clone));
+        foreach (var c in from.components.Skip(1))
+        {
+            var copy = (Component)c.MemberwiseClone();
+            copy.gameObject = clone;
+            clone.components.Add(copy);
+        }
         clone.components.ForEach(c => Engine.Send(c, "Awake"));
         return clone;
     }
@@ -70,13 +72,6 @@ public class Component : Object
     public Transform transform => gameObject.transform;
     internal override bool Alive => gameObject.Alive;
     public T GetComponent<T>() => gameObject.GetComponent<T>();
-
-    internal Component CopyTo(GameObject owner)
-    {
-        var copy = (Component)MemberwiseClone();
-        copy.gameObject = owner;
-        return copy;
-    }
 }
 
 public class Behaviour : Component { public bool enabled = true; }
@@ -92,7 +87,7 @@ public class MonoBehaviour : Behaviour
 public class Transform : Component
 {
     internal Vector3 localPosition;
-    internal Quaternion localRotation = Quaternion.identity;
+    internal Quaternion localRotation = new(0, 0, 0, 1);
     public Vector3 localScale = Vector3.one;
     Transform up;
     internal readonly List<Transform> children = new();
@@ -131,9 +126,8 @@ public static class Resources { public static Object Load(string path) => Engine
 
 public static class Random
 {
-    static readonly System.Random random = new();
-    public static int Range(int min, int max) => random.Next(min, max);
-    public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
+    public static int Range(int min, int max) => System.Random.Shared.Next(min, max);
+    public static float Range(float min, float max) => min + System.Random.Shared.NextSingle() * (max - min);
 }
 
 public static class PlayerPrefs
@@ -143,7 +137,6 @@ public static class PlayerPrefs
     public static void SetFloat(string key, float value) => floats[key] = value;
 }
 
-// What Unity's player does for the scripts: the scenes in build order, the prefabs, and one frame at a time.
 public static class Engine
 {
     public static readonly List<GameObject> live = new();
@@ -160,14 +153,13 @@ public static class Engine
     {
         (Time.deltaTime, Time.time, Input.key) = (deltaTime, Time.time + deltaTime, key);
         Physics();
-        foreach (var message in new[] { "Update", "LateUpdate" })
-            for (int i = 0; i < live.Count; i++)
-                foreach (var c in live[i].components.OfType<MonoBehaviour>().Where(c => c.enabled && c.gameObject.doomAt > Time.time).ToList())
-                {
-                    if (!c.started) Send(c, "Start");
-                    c.started = true;
-                    Send(c, message);
-                }
+        for (int i = 0; i < live.Count; i++)
+            foreach (var c in live[i].components.OfType<MonoBehaviour>().Where(c => c.enabled && c.gameObject.doomAt > Time.time).ToList())
+            {
+                if (!c.started) Send(c, "Start");
+                c.started = true;
+                Send(c, "Update");
+            }
         foreach (var c in invokes.Where(c => c.due <= Time.time).ToList())
         {
             invokes.Remove(c);
@@ -178,17 +170,20 @@ public static class Engine
         if (next is not int n) return;
         next = null;
         live.Where(g => g.t.parent == null && !g.kept).ToList().ForEach(Kill);
-        (scene, _) = scenes[n];
+        scene = scenes[n].name;
         scenes[n].build();
     }
 
     static void Kill(GameObject g)
     {
         g.t.parent = null;
-        foreach (var o in g.Tree().ToList()) (o.dead, _) = (true, live.Remove(o));
+        foreach (var o in g.Tree().ToList())
+        {
+            o.dead = true;
+            live.Remove(o);
+        }
     }
 
-    // Each collider is a circle of radius 0.5 x its object's scale; a contact needs a Rigidbody2D on one side.
     static void Physics()
     {
         var all = live.SelectMany(g => g.components).ToList();
@@ -199,8 +194,8 @@ public static class Engine
             foreach (var b in colliders.SkipWhile(c => c != a).Skip(1))
             {
                 bool body = a.GetComponent<Rigidbody2D>() != null || b.GetComponent<Rigidbody2D>() != null;
-                float reach = (a.transform.localScale.x + b.transform.localScale.x) / 2;
-                if (!body || !On(a) || !On(b) || (a.transform.position - b.transform.position).magnitude >= reach) touching.Remove((a, b));
+                if (!body || !On(a) || !On(b) || (a.transform.position - b.transform.position).magnitude * 2 >= a.transform.localScale.x + b.transform.localScale.x)
+                    touching.Remove((a, b));
                 else if (touching.Add((a, b)))
                     foreach (var (self, other) in new[] { (a, b), (b, a) })
                         foreach (var c in self.gameObject.components.ToList())
@@ -209,10 +204,115 @@ public static class Engine
             }
     }
 
-    // A message to a script, found by name as Unity does; an exception in it is a line in the log.
     internal static void Send(Component c, string method, params object[] args)
     {
         try { (c as MonoBehaviour)?.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(c, args); }
         catch (TargetInvocationException e) { Debug.Log(e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
     }
+}
+
+public struct Vector2(float x, float y)
+{
+    public float x = x, y = y;
+    public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
+    public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
+}
+
+public struct Vector3(float x, float y, float z)
+{
+    public float x = x, y = y, z = z;
+    public static Vector3 zero => new(0, 0, 0);
+    public static Vector3 one => new(1, 1, 1);
+    public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
+    public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
+    public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
+    public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
+    public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
+    public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
+    public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2}, {z:F2})");
+}
+
+public struct Quaternion(float x, float y, float z, float w)
+{
+    public float x = x, y = y, z = z, w = w;
+    Numerics.Quaternion Numeric => new(x, y, z, w);
+    static Quaternion From(Numerics.Quaternion q) => new(q.X, q.Y, q.Z, q.W);
+    public static Quaternion Inverse(Quaternion q) => From(Numerics.Quaternion.Inverse(q.Numeric));
+    public static Quaternion operator *(Quaternion a, Quaternion b) => From(a.Numeric * b.Numeric);
+
+    public static Vector3 operator *(Quaternion q, Vector3 v)
+    {
+        var r = Numerics.Vector3.Transform(new(v.x, v.y, v.z), q.Numeric);
+        return new(r.X, r.Y, r.Z);
+    }
+
+    public static Quaternion Euler(Vector3 euler)
+    {
+        var r = euler * (MathF.PI / 180);
+        return From(Numerics.Quaternion.CreateFromYawPitchRoll(r.y, r.x, r.z));
+    }
+
+    public Vector3 eulerAngles => new(
+        Degrees(MathF.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1))),
+        Degrees(MathF.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y))),
+        Degrees(MathF.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z))));
+
+    static float Degrees(float radians) => (radians * 180 / MathF.PI + 360) % 360;
+}
+
+public struct Color(float r, float g, float b, float a = 1)
+{
+    public float r = r, g = g, b = b, a = a;
+}
+
+public enum ForceMode2D { Impulse }
+
+public class Rigidbody2D : Component
+{
+    public float mass = 1;
+    public Vector2 velocity;
+    public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force * (1 / mass);
+}
+
+public class Collider2D : Behaviour
+{
+    public bool isTrigger;
+}
+
+public class CircleCollider2D : Collider2D;
+
+public class PolygonCollider2D : Collider2D;
+
+public class Collision2D(GameObject other)
+{
+    public GameObject gameObject => other;
+}
+
+public class Sprite : Object;
+
+public class SpriteRenderer : Component
+{
+    public Sprite sprite;
+    public Color color = new(1, 1, 1);
+}
+
+public class Light : Behaviour
+{
+    public Color color;
+    public float intensity = 1;
+}
+
+public class ParticleSystem : Component
+{
+    public MainModule main = new();
+    public class MainModule { public Color startColor; }
+}
+
+public class AudioClip : Object;
+
+public class AudioSource : Behaviour
+{
+    public AudioClip clip;
+    public float volume = 1;
+    public void Play() { }
 }

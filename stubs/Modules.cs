@@ -1,6 +1,4 @@
-// Part of the plain stand-in for the Unity engine: scene loading, the audio mixer and the UI the scripts use.
-using System;
-using System.Collections.Generic;
+// Part of the plain stand-in for the Unity engine: scenes, the audio mixer and the UI.
 
 namespace UnityEngine.SceneManagement
 {
