@@ -163,7 +163,7 @@ public static class Engine
         foreach (var c in invokes.Where(c => c.due <= Time.time).ToList())
         {
             invokes.Remove(c);
-            if (c.repeat >= 0) invokes.Add(c with { due = c.due + c.repeat });
+            if (c.repeat >= 0 && c.target.Alive) invokes.Add(c with { due = c.due + c.repeat });
             if (c.target.Alive) Send(c.target, c.method);
         }
         live.Where(g => g.doomAt <= Time.time).ToList().ForEach(Kill);
