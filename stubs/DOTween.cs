@@ -93,7 +93,8 @@ public static class DOTween
     public static Tween To(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration) =>
         new(duration, relative =>
         {
-            var (a, b) = (getter(), relative ? getter() + endValue : endValue);
+            var a = getter();
+            var b = relative ? a + endValue : endValue;
             return p => setter(a + (b - a) * p);
         });
 
