@@ -9,11 +9,6 @@ public class EnemyController : MonoBehaviour {
     private GameController gCont;
     private Rigidbody2D enemyBody;
     
-    public EnemyController () 
-    {
-    
-    }
-        
     void Awake () 
     {
         enemyBody = GetComponent<Rigidbody2D>();
