@@ -34,8 +34,7 @@ public class EnemyController : MonoBehaviour {
 
     private Vector2 CalculateTargetVector()
     {
-        var targetVector = Vector3.zero - transform.position;
-        return targetVector;
+        return Vector3.zero - transform.position;
     }
 
     void OnCollisionEnter2D(Collision2D other)

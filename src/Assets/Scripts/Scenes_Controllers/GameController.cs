@@ -34,18 +34,14 @@ public class GameController : MonoBehaviour
     {
         gameOn = true;
         InvokeRepeating("SpawnFaster", 20, 40);
-        Button HFbtn = HexButton.GetComponent<Button>();
-        Button Pbtn = PentaButton.GetComponent<Button>();
-        Button Sbtn = SquareButton.GetComponent<Button>();
-        Button Tbtn = TriButton.GetComponent<Button>();
         life = 3;
         score = 0;
         ChangeText();
         synthmsc.Play();
-        HFbtn.onClick.AddListener(HexButtonListener);
-        Pbtn.onClick.AddListener(PentButtonListener);
-        Sbtn.onClick.AddListener(SquareButtonListener);
-        Tbtn.onClick.AddListener(TriButtonListener);
+        HexButton.onClick.AddListener(HexButtonListener);
+        PentaButton.onClick.AddListener(PentButtonListener);
+        SquareButton.onClick.AddListener(SquareButtonListener);
+        TriButton.onClick.AddListener(TriButtonListener);
     }
 
     void SpawnFaster()
@@ -174,7 +170,7 @@ public class GameController : MonoBehaviour
     {
         Transform thisTransform = Player.GetComponent<Transform>();
         string waveToSpawn = "Wave" + shapeindex;
-        GameObject thisWave = Instantiate(Resources.Load(waveToSpawn), thisTransform.position, thisTransform.rotation) as GameObject;
+        Instantiate(Resources.Load(waveToSpawn), thisTransform.position, thisTransform.rotation);
     }
 
     void SizeRandomer()

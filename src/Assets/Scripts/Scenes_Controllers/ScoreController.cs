@@ -13,8 +13,7 @@ public class ScoreController : MonoBehaviour
     {
         scoreText.text = "Score: " + PlayerPrefs.GetFloat("Score");
         bestScoreText.text = "Best Score: " + PlayerPrefs.GetFloat("bestScore");
-        Button menubtn = menuButton.GetComponent<Button>();
-        menubtn.onClick.AddListener(MenuButtonListener);
+        menuButton.onClick.AddListener(MenuButtonListener);
     }
     void MenuButtonListener()
     {
