@@ -5,7 +5,7 @@ public class EnemyController : MonoBehaviour {
 
     public int enemyHealth;
     public float forceModifier;
-    private GameObject goc;
+    private GameObject gameControllerObject;
     private GameController gCont;
     private Rigidbody2D enemyBody;
     
@@ -16,8 +16,8 @@ public class EnemyController : MonoBehaviour {
 
     void Start ()
     {
-        goc = GameObject.FindGameObjectWithTag("GameController");
-        gCont = goc.GetComponent<GameController>();
+        gameControllerObject = GameObject.FindGameObjectWithTag("GameController");
+        gCont = gameControllerObject.GetComponent<GameController>();
     }
 
     	// Update is called once per frame

@@ -68,8 +68,8 @@ public class GameController : MonoBehaviour
 
     public void BlastSound()
     {
-        int ranChange = UnityEngine.Random.Range(0, 4);
-        smallExp.clip = blasts[ranChange];
+        int blastIndex = UnityEngine.Random.Range(0, 4);
+        smallExp.clip = blasts[blastIndex];
         smallExp.Play();
     }
 
@@ -80,8 +80,8 @@ public class GameController : MonoBehaviour
         Player.transform.DOScale(Vector3.zero, 1);
         {
             GameObject particles = Instantiate(Resources.Load("DeathExplosion"), Player.transform.position, Player.transform.rotation) as GameObject;
-            EnemySpawner enemys = enemyCtrl.GetComponent<EnemySpawner>();
-            enemys.StopShoot();
+            EnemySpawner enemySpawner = enemyCtrl.GetComponent<EnemySpawner>();
+            enemySpawner.StopShoot();
             DestroyPart(particles);
             gameOn = false;
             GetComponent<AudioSource>().Play();
@@ -109,10 +109,10 @@ public class GameController : MonoBehaviour
     public void GetHit()
     {
         ChangeText();
-        Sequence seque = DOTween.Sequence();
-        Light intensiive = Player.GetComponentInChildren<Light>();
-        seque.Append(intensiive.DOIntensity(8, .5f));
-        seque.Append(intensiive.DOIntensity(0, .5f));
+        Sequence hitSequence = DOTween.Sequence();
+        Light playerLight = Player.GetComponentInChildren<Light>();
+        hitSequence.Append(playerLight.DOIntensity(8, .5f));
+        hitSequence.Append(playerLight.DOIntensity(0, .5f));
         UIPanel.DOShakePosition(2, 10, 10, 90f, true);
     }
     void HexButtonListener()
@@ -161,9 +161,9 @@ public class GameController : MonoBehaviour
 
     }
 
-    void ChangeSprite(Sprite sprr)
+    void ChangeSprite(Sprite sprite)
     {
-        Player.GetComponent<SpriteRenderer>().sprite = sprr;
+        Player.GetComponent<SpriteRenderer>().sprite = sprite;
     }
 
     void SpawnWave()

@@ -9,14 +9,14 @@ public class WaveController : MonoBehaviour
     public GameObject player;
     public SpriteRenderer spr;
     public float lifeTime;
-    private GameObject goc;
+    private GameObject gameControllerObject;
     private GameController gCont;
     public bool didHit;
 
     void Start()
     {
-        goc = GameObject.FindGameObjectWithTag("GameController");
-        gCont = goc.GetComponent<GameController>();
+        gameControllerObject = GameObject.FindGameObjectWithTag("GameController");
+        gCont = gameControllerObject.GetComponent<GameController>();
         player = GameObject.FindGameObjectWithTag("Player");
         spr = GetComponent<SpriteRenderer>();
         Transform playerTransform = player.GetComponent<Transform>();
