@@ -59,7 +59,7 @@ public class GameController : MonoBehaviour
     public void ChangeText()
     {
         scoreText.text = "Score: " + score;
-        lifeBar.GetComponent<Image>().sprite = spriteArray[life];
+        lifeBar.sprite = spriteArray[life];
         if (life == 0)
         {
             Lose();
